@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using Microsoft.AspNet.SignalR;
+using Castle.Core.Internal;
+using NLog;
+using Notifiers.Models;
+
+namespace Notifiers.Core
+{
+	public class ConnectionManager : IConnectionManager
+	{
+		private readonly Dictionary<string, HashSet<string>> _connectionIds = new Dictionary<string, HashSet<string>>();
+
+		private Logger logger = LogManager.GetLogger(typeof(ConnectionManager).FullName);
+
+		public void Send(IHubContext hubContext, string methodName, IEnumerable<NotificationGroup> notifications)
+		{
+			foreach (var notification in notifications)
+			{
+				var id = notification.UserName.ToLower();
+				hubContext.Clients.Group(id).Invoke(methodName, notification.Notifications);
+			}
+		}
+
+		public void Update(string userName, string connectionId)
+		{
+			userName = userName.ToLower();
+
+            if (!_connectionIds.TryGetValue(userName, out var imInterested)) 
+			{
+				// add
+				imInterested = new HashSet<string>();
+
+				_connectionIds[userName] = imInterested;
+			}
+
+			imInterested.Add(connectionId);
+		}
+
+		public void Logout(string userName, string connectionId)
+		{
+			userName = userName.ToLower();
+
+			if (_connectionIds.ContainsKey(userName)) 
+			{
+				var connectionHashSet = _connectionIds[userName];
+				connectionHashSet.Remove(connectionId);
+
+				if (connectionHashSet.IsNullOrEmpty())
+					_connectionIds.Remove(userName);
+			}
+		}
+
+		/// <summary>
+		/// имена пользователей
+		/// </summary>
+		public IEnumerable<string> UserNames
+		{
+			get { return _connectionIds.Keys; }
+		}
+	}
+}

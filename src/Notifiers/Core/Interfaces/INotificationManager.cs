@@ -1,0 +1,10 @@
+namespace Notifiers.Core
+{
+	public interface INotificationManager
+	{
+		/// <summary>
+		/// менеджер подключений
+		/// </summary>
+		IConnectionManager ConnectionManager { get; }
+	}
+}
