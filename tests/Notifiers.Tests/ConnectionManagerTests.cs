@@ -1,6 +1,10 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Notifiers.Core;
 using Xunit;
+
+// the timer tests count ticks, so no test loads the machine beside them
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Notifiers.Tests
 {
@@ -31,6 +35,24 @@ namespace Notifiers.Tests
 
 			manager.Logout("Alice", "c2");
 			Assert.Empty(manager.UserNames);
+		}
+
+		[Fact]
+		public void UserNames_CanBeReadWhileUsersConnectAndDisconnect()
+		{
+			var manager = new ConnectionManager();
+			var hub = Task.Run(() =>
+			{
+				for (var i = 0; i < 100000; i++)
+				{
+					manager.Update("user" + i % 50, "c" + i);
+					manager.Logout("user" + (i + 25) % 50, "c" + (i - 25));
+				}
+			});
+
+			while (!hub.IsCompleted)
+				manager.UserNames.ToList();
+			hub.Wait();
 		}
 	}
 }

@@ -25,28 +25,34 @@ namespace Notifiers.Core
 		{
 			userName = userName.ToLower();
 
-            if (!_connectionIds.TryGetValue(userName, out var imInterested)) 
+			lock (_connectionIds)
 			{
-				// add
-				imInterested = new HashSet<string>();
+				if (!_connectionIds.TryGetValue(userName, out var imInterested)) 
+				{
+					// add
+					imInterested = new HashSet<string>();
 
-				_connectionIds[userName] = imInterested;
+					_connectionIds[userName] = imInterested;
+				}
+
+				imInterested.Add(connectionId);
 			}
-
-			imInterested.Add(connectionId);
 		}
 
 		public void Logout(string userName, string connectionId)
 		{
 			userName = userName.ToLower();
 
-			if (_connectionIds.ContainsKey(userName)) 
+			lock (_connectionIds)
 			{
-				var connectionHashSet = _connectionIds[userName];
-				connectionHashSet.Remove(connectionId);
+				if (_connectionIds.ContainsKey(userName)) 
+				{
+					var connectionHashSet = _connectionIds[userName];
+					connectionHashSet.Remove(connectionId);
 
-				if (connectionHashSet.IsNullOrEmpty())
-					_connectionIds.Remove(userName);
+					if (connectionHashSet.IsNullOrEmpty())
+						_connectionIds.Remove(userName);
+				}
 			}
 		}
 
@@ -55,7 +61,7 @@ namespace Notifiers.Core
 		/// </summary>
 		public IEnumerable<string> UserNames
 		{
-			get { return _connectionIds.Keys; }
+			get { lock (_connectionIds) return new List<string>(_connectionIds.Keys); }
 		}
 	}
 }
