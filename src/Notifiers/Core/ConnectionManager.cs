@@ -27,15 +27,15 @@ namespace Notifiers.Core
 
 			lock (_connectionIds)
 			{
-				if (!_connectionIds.TryGetValue(userName, out var imInterested)) 
+				if (!_connectionIds.TryGetValue(userName, out var connectionHashSet)) 
 				{
 					// add
-					imInterested = new HashSet<string>();
+					connectionHashSet = new HashSet<string>();
 
-					_connectionIds[userName] = imInterested;
+					_connectionIds[userName] = connectionHashSet;
 				}
 
-				imInterested.Add(connectionId);
+				connectionHashSet.Add(connectionId);
 			}
 		}
 
