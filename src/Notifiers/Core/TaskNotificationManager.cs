@@ -47,8 +47,8 @@ namespace Notifiers.Core
 				{
 					try
 					{
-						var pralaySample = notify.GetData(ConnectionManager.UserNames);
-						ConnectionManager.Send(hubContext, notify.MethodName, pralaySample);
+						var notificationGroups = notify.GetData(ConnectionManager.UserNames);
+						ConnectionManager.Send(hubContext, notify.MethodName, notificationGroups);
 					}
 					catch (System.Exception ex)
 					{
